@@ -34,7 +34,7 @@ namespace UnityEngine
             s_Time += Time.deltaTime;
             Collide();
 
-            foreach (MonoBehaviour script in Scripts())
+            foreach (MonoBehaviour script in Scripts(Objects.ToArray()))
             {
                 Send(script, "Update");
             }
@@ -96,7 +96,7 @@ namespace UnityEngine
 
         private static void StartNewScripts()
         {
-            foreach (MonoBehaviour script in Scripts())
+            foreach (MonoBehaviour script in Scripts(Objects.ToArray()))
             {
                 if (!script.m_Started)
                 {
@@ -143,19 +143,16 @@ namespace UnityEngine
 
         private static void SendTrigger(GameObject gameObject, Collider2D other)
         {
-            foreach (Component component in gameObject.m_Components)
+            foreach (MonoBehaviour script in Scripts(gameObject))
             {
-                if (component is MonoBehaviour script)
-                {
-                    Send(script, "OnTriggerEnter2D", other);
-                }
+                Send(script, "OnTriggerEnter2D", other);
             }
         }
 
-        private static List<MonoBehaviour> Scripts()
+        private static List<MonoBehaviour> Scripts(params GameObject[] gameObjects)
         {
             List<MonoBehaviour> scripts = new List<MonoBehaviour>();
-            foreach (GameObject gameObject in Objects.ToArray())
+            foreach (GameObject gameObject in gameObjects)
             {
                 foreach (Component component in gameObject.m_Components)
                 {
