@@ -28,8 +28,7 @@ public class MusicManager : MonoBehaviour
         {
             SquareSizes.Add(0);
             MusicFadeInValues.Add(0);
-            // Each coroutine fades the last layer at the time it runs, so an earlier layer can
-            // stop fading before reaching 1.
+            // Each coroutine fades the layer that was last when it started.
             StartCoroutine("MusicFadeIn");
         }
 
@@ -55,7 +54,8 @@ public class MusicManager : MonoBehaviour
 
     public void ManageCurrentSquare(float _Size)
     {
-        if (SquareSizes.Count > 0)
+        // Waits until the newest square has its layer, so the previous layer keeps its size.
+        if (SquareSizes.Count == m_Controller.m_SquareNumber)
         {
             // Only the newest square is resized; older entries keep their last size.
             SquareSizes[SquareSizes.Count - 1] = _Size;
@@ -64,12 +64,13 @@ public class MusicManager : MonoBehaviour
 
     private IEnumerator MusicFadeIn()
     {
+        int layer = SquareSizes.Count - 1;
         // Stops once the value reaches or passes 1; with speed 0.25 this takes four ticks of 0.1
         // s.
-        while (MusicFadeInValues[SquareSizes.Count - 1] < 1)
+        while (MusicFadeInValues[layer] < 1)
         {
             yield return new WaitForSeconds(0.1f);
-            MusicFadeInValues[SquareSizes.Count - 1] += m_FadeInSpeed;
+            MusicFadeInValues[layer] += m_FadeInSpeed;
         }
     }
 

@@ -125,8 +125,8 @@ public class RootController : MonoBehaviour
                     m_CurrentLiveSquareRenderer.size = new Vector2(m_CurrentLiveSquareEndPosition.y - m_CurrentLiveSquareStartPosition.y, m_CurrentLiveSquareEndPosition.y - m_CurrentLiveSquareStartPosition.y);
                 }
 
-                // Sends the signed width, so negative sizes are clamped to 0 by the music volume.
-                m_MusicManager.ManageCurrentSquare(m_CurrentLiveSquareRenderer.size.x);
+                // Sends the side length, as moving left or down gives negative sizes.
+                m_MusicManager.ManageCurrentSquare(Mathf.Abs(m_CurrentLiveSquareRenderer.size.x));
             }
         }
     }
@@ -146,6 +146,12 @@ public class RootController : MonoBehaviour
                 return false;
             }
         }
+
+        // Only the direction chosen now is in use, so BlockMe blocks no other.
+        m_IsMovingLeft = false;
+        m_IsMovingRight = false;
+        m_IsMovingUp = false;
+        m_IsMovingDown = false;
 
         if (_MoveInformation.x > 0)
         {
@@ -294,8 +300,7 @@ public class RootController : MonoBehaviour
     }
 
     /// <summary>
-    /// Blocks every direction that has been flagged as in use; the flags are never cleared, so once
-    /// a direction is set here it stays blocked until another direction clears it.
+    /// Blocks the direction in use; it stays blocked until another direction clears it.
     /// </summary>
     public void BlockMe()
     {

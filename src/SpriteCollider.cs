@@ -27,9 +27,8 @@ public class SpriteCollider : MonoBehaviour
             // The collider is 0.1 smaller than the sprite so touching edges don't register as
             // overlaps.
             m_Collider.size = new Vector2(Mathf.Abs(m_Size.x) - 0.1f, Mathf.Abs(m_Size.y) - 0.1f);
-            // The offset uses the x size on both axes, which puts the collider centre on the
-            // square drawn from the start corner.
-            m_Collider.offset = new Vector2(m_Size.x / 2f, m_Size.x / 2f);
+            // The offset puts the collider centre on the sprite drawn from the start corner.
+            m_Collider.offset = new Vector2(m_Size.x / 2f, m_Size.y / 2f);
         }
     }
 

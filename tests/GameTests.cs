@@ -71,6 +71,11 @@ public class GameTests
         // Choosing another direction clears the block on this one.
         Play("down 1", "left 1");
         Assert.Equal(blockedAt - 0.1, Root.transform.position.x, 2);
+
+        // Turning away in the frame the block lands blocks only the direction that was in use.
+        Host.StartGame();
+        Play("right 20", "up 20", "left 4", "up 5");
+        Assert.Equal(-1.5, Root.transform.position.y, 2);
     }
 
     [Fact]
@@ -142,16 +147,15 @@ public class GameTests
     }
 
     [Fact]
-    public void EachSquareBringsInItsMusicLayerShapedByTheNewestSize()
+    public void EachSquareBringsInItsMusicLayerShapedByItsSize()
     {
+        // The second square pops while the first layer is still fading in.
         MusicManager music = GameObject.Find("MusicManager").GetComponent<MusicManager>();
-        Play("right 20", "wait 30");
-        Assert.Equal(0.19, music.InstruMusics[0].volume, 2);
-        Assert.Equal(0.81, music.ChipMusics[0].volume, 2);
-
-        Play("up 30", "wait 30");
-        Assert.Equal(0.29, music.InstruMusics[1].volume, 2);
-        Assert.Equal(0.71, music.ChipMusics[1].volume, 2);
+        Play("left 15", "up 5", "wait 30");
+        Assert.Equal(0.14, music.InstruMusics[0].volume, 2);
+        Assert.Equal(0.86, music.ChipMusics[0].volume, 2);
+        Assert.Equal(0.04, music.InstruMusics[1].volume, 2);
+        Assert.Equal(0.96, music.ChipMusics[1].volume, 2);
         Assert.All(music.ChipMusics.Skip(2).Concat(music.InstruMusics.Skip(2)), s => Assert.Equal(0, s.volume));
     }
 }
