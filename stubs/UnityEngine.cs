@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (with Unity UI, TextMesh Pro and the Input System): only the members
+// Stand-in for the Unity engine (its packages are in Packages.cs): only the members
 // that the game's scripts call, written from those calls, so that they build and run without the engine.
 using System;
 using System.Collections.Generic;
