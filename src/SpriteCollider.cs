@@ -7,12 +7,12 @@ public class SpriteCollider : MonoBehaviour
     private BoxCollider2D m_Collider;
 
     public bool m_IsDynamic = true;
-    private RootController M_Root;
+    private RootController m_Root;
 
 
     void Start()
     {
-        M_Root = GameObject.Find("Root").GetComponent<RootController>();
+        m_Root = GameObject.Find("Root").GetComponent<RootController>();
 
         m_Renderer = GetComponent<SpriteRenderer>();
         m_Collider = GetComponent<BoxCollider2D>();
@@ -36,7 +36,7 @@ public class SpriteCollider : MonoBehaviour
     {
         if (col.gameObject.layer == 3)
         {
-            M_Root.BlockMe();
+            m_Root.BlockMe();
         }
     }
 
