@@ -134,12 +134,12 @@ public class RootController : MonoBehaviour
     public bool CheckIfMoveAuthorized(Vector2 _MoveInformation)
     {
         // Checks the position one frame ahead, before the move is made.
-        Vector2 originalPos = transform.position + transform.right * Time.deltaTime * m_Speed;
+        Vector2 nextPos = transform.position + transform.right * Time.deltaTime * m_Speed;
         foreach (Bounds bounds in m_Boundaries)
         {
             // Older squares are stored as bounds from when they were frozen, and moving into any
             // of them is refused.
-            if (bounds.Contains(originalPos))
+            if (bounds.Contains(nextPos))
             {
                 m_Animator.ResetTrigger("Boing");
                 m_Animator.SetTrigger("Boing");
@@ -163,7 +163,7 @@ public class RootController : MonoBehaviour
             m_CanMoveDown = true;
 
             // Refuses a step that would leave the screen on that side.
-            if (Camera.main.WorldToScreenPoint(originalPos).x > Screen.width || !m_CanMoveRight)
+            if (Camera.main.WorldToScreenPoint(nextPos).x > Screen.width || !m_CanMoveRight)
             {
                 m_Animator.ResetTrigger("Boing");
                 m_Animator.SetTrigger("Boing");
@@ -178,7 +178,7 @@ public class RootController : MonoBehaviour
             m_CanMoveUp = true;
             m_CanMoveDown = true;
 
-            if (Camera.main.WorldToScreenPoint(originalPos).x < 0 || !m_CanMoveLeft)
+            if (Camera.main.WorldToScreenPoint(nextPos).x < 0 || !m_CanMoveLeft)
             {
                 m_Animator.ResetTrigger("Boing");
                 m_Animator.SetTrigger("Boing");
@@ -193,7 +193,7 @@ public class RootController : MonoBehaviour
             m_CanMoveRight = true;
             m_CanMoveDown = true;
 
-            if (Camera.main.WorldToScreenPoint(originalPos).y > Screen.height || !m_CanMoveUp)
+            if (Camera.main.WorldToScreenPoint(nextPos).y > Screen.height || !m_CanMoveUp)
             {
                 m_Animator.ResetTrigger("Boing");
                 m_Animator.SetTrigger("Boing");
@@ -208,7 +208,7 @@ public class RootController : MonoBehaviour
             m_CanMoveRight = true;
             m_CanMoveUp = true;
 
-            if (Camera.main.WorldToScreenPoint(originalPos).y < 0 || !m_CanMoveDown)
+            if (Camera.main.WorldToScreenPoint(nextPos).y < 0 || !m_CanMoveDown)
             {
                 m_Animator.ResetTrigger("Boing");
                 m_Animator.SetTrigger("Boing");
