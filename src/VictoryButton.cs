@@ -46,7 +46,7 @@ public class VictoryButton : MonoBehaviour
     {
         if (col.gameObject.tag == "Player")
         {
-            // Checker falgs
+            // Checks the pieces' flags, gathered in Update.
             if (m_IsFinishable)
             {
                 // A new countdown starts on each player entry, so entering twice can start two.
